@@ -244,9 +244,9 @@ public class MainCarScript : MonoBehaviour
 	public void AddLevelObjects()
 	{
 		Debug.Log ("Levels/Level_" + saves.PlayArea + "/LevelObjects_" + saves.current_lvl);
-		// The path uses saves.PlayArea to pick the folder; the object is placed at the world
-		// origin.
-		TempLevel =  (GameObject)Instantiate (Resources.Load ("Levels/Level_" + saves.PlayArea + "/LevelObjects_1", typeof (GameObject)));
+		// The path uses saves.PlayArea to pick the folder and the level for the level's own
+		// objects; the object is placed at the world origin.
+		TempLevel =  (GameObject)Instantiate (Resources.Load ("Levels/Level_" + saves.PlayArea + "/LevelObjects_" + saves.current_lvl, typeof (GameObject)));
 		TempLevel.transform.position = new Vector3 (0,0,0);
 		
 		

@@ -57,6 +57,12 @@ internal class RenderCubemapReflection : MonoBehaviour
 		UpdateCubemap(63);
 	}
 
+	// After the scene has moved each frame, so the per-frame modes below render every frame.
+	private void LateUpdate()
+	{
+		CheckFunction ();
+	}
+
 	private void CheckFunction()
 	{
 		if (PlayerPrefs.GetInt ("HighQualityCars") == 1) {
