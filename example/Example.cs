@@ -68,7 +68,7 @@ public static class Example
 		car.AddComponent<RenderCubemapReflection>();
 		car.AddComponent<RandomYRotationCar>();
 		new GameObject("Fan", typeof(RotatingScript));
-		new GameObject("Wheel", typeof(RotatingScript2));
+		new GameObject("Sign", typeof(RotatingScript2));
 		new GameObject("Globe", typeof(RotationArroundY));
 		new GameObject("Rock", typeof(RandomYRotation)).transform.eulerAngles = new Vector3(10, 0, 5);
 	}
@@ -78,7 +78,7 @@ public static class Example
 		Menu();
 		LoadingScreen loading = GameObject.Find("NGUI_LoadingUP").GetComponent<LoadingScreen>();
 		Transform upper = loading.UpperScreen.transform, car = GameObject.Find("ShowcaseCar").transform;
-		Transform[] turning = new[] { "Platform", "Fan", "Wheel", "Globe", "Rock" }.Select(n => GameObject.Find(n).transform).ToArray();
+		Transform[] turning = new[] { "Platform", "Fan", "Sign", "Globe", "Rock" }.Select(n => GameObject.Find(n).transform).ToArray();
 		for (int i = 0; i < 100 && upper.localPosition.y < 920; i++)
 			Engine.Step();
 		Console.WriteLine("Overlay open: upper panel at y " + upper.localPosition.y + ", lower at y " + loading.LowerScreen.transform.localPosition.y
@@ -108,11 +108,16 @@ public static class Example
 	static readonly string[] Hubs = { "Wheel Hub Back Left", "Wheel Hub Back Right", "Wheel Hub Front Left", "Wheel Hub Front Right" };
 	static readonly string[] Drivable = { "Excavator(Clone)", "Roller(Clone)", "Paver(Clone)", "Painter(Clone)", "Truck_1", "ForkLift_1(Clone)" };
 
+	static GameObject WheelHubs(GameObject body)
+	{
+		foreach (string hub in Hubs)
+			Child(body, hub, typeof(WheelCollider), typeof(Wheel));
+		return body;
+	}
+
 	static GameObject Vehicle(string name, bool arrow)
 	{
-		GameObject vehicle = new GameObject(name, typeof(Rigidbody), typeof(CarController), typeof(CarUserControl), typeof(CarAudio), typeof(ParkingSpot));
-		foreach (string hub in Hubs)
-			Child(vehicle, hub, typeof(WheelCollider), typeof(Wheel));
+		GameObject vehicle = WheelHubs(new GameObject(name, typeof(Rigidbody), typeof(CarController), typeof(CarUserControl), typeof(CarAudio), typeof(ParkingSpot)));
 		if (arrow)
 			Child(vehicle, "Arrow", typeof(MeshRenderer));
 		return vehicle;
@@ -161,11 +166,8 @@ public static class Example
 		// The scene's saved values.
 		game.HasTruck = true;
 		game.TempTruck = Place(Vehicle("Truck_1", true), 40, 10);
-		GameObject trailer = Place(new GameObject("Trailer_1", typeof(Rigidbody)), 40, 0);
-		game.TempTrailer = trailer;
-		Child(trailer, "Ramp", typeof(MeshRenderer), typeof(BoxCollider));
-		foreach (string hub in Hubs)
-			Child(trailer, hub, typeof(WheelCollider), typeof(Wheel));
+		game.TempTrailer = Place(WheelHubs(new GameObject("Trailer_1", typeof(Rigidbody))), 40, 0);
+		Child(game.TempTrailer, "Ramp", typeof(MeshRenderer), typeof(BoxCollider));
 		if (startAs == 3)
 		{
 			game.HasForkLift = true;

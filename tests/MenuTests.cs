@@ -175,7 +175,7 @@ public class MenuTests
 		Play.Frames(50);
 		Assert.Equal(15, GameObject.Find("Platform").transform.eulerAngles.y, 2);
 		Assert.Equal(100, GameObject.Find("Fan").transform.eulerAngles.z, 2);
-		Assert.Equal(310, GameObject.Find("Wheel").transform.eulerAngles.z, 2);
+		Assert.Equal(310, GameObject.Find("Sign").transform.eulerAngles.z, 2);
 		Assert.Equal(50, GameObject.Find("Globe").transform.eulerAngles.y, 2);
 	}
 }
