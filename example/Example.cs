@@ -251,5 +251,6 @@ public static class Example
 		Console.WriteLine("Parked once; spots shown: " + Shown(game));
 	}
 
-	static string Shown(MainCarScript game) { return string.Join(", ", game.ParkingSpotArray.Where(s => s.activeSelf).Select(s => s.name)); }
+	/// <summary>The parking spots shown.</summary>
+	public static string Shown(MainCarScript game) { return string.Join(", ", game.ParkingSpotArray.Where(s => s.activeSelf).Select(s => s.name)); }
 }

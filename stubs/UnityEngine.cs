@@ -222,7 +222,7 @@ namespace UnityEngine
 		internal static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		internal static string scene = "", loading;
 
-		internal static IEnumerable<GameObject> Scene() { return objects.Where(g => g.activeInHierarchy).ToList(); }
+		internal static IEnumerable<GameObject> Scene() { return objects.Where(g => g.activeInHierarchy); }
 
 		/// <summary>Empties the scene and its assets, and sets time back to 0.</summary>
 		public static void Reset(string sceneName)

@@ -7,8 +7,6 @@ public class LevelTests
 	static string Label(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }
 	static ProtectCameraFromWallClip Camera(MainCarScript game) { return game.transform.Find("Car Camera Rig1").GetComponent<ProtectCameraFromWallClip>(); }
 
-	static string Shown(MainCarScript game) { return string.Join(",", game.ParkingSpotArray.Where(s => s.activeSelf).Select(s => s.name)); }
-
 	[Fact]
 	public void J3_LevelStartsOnThePreviousLevelsLastSpotWithItsOwnObjects()
 	{
@@ -21,7 +19,7 @@ public class LevelTests
 		Assert.Equal("LevelObjects_3(Clone)", game.TempLevel.name);
 		Assert.Equal("03", Label("LevelLabel"));
 		Assert.Equal("0/3", Label("CollectedStarsLabel"));
-		Assert.Equal("parking_spot_3_1", Shown(game));
+		Assert.Equal("parking_spot_3_1", Example.Shown(game));
 		Assert.Equal("parking_spot_3_1", GameObject.Find("Arrow").GetComponent<DirectionalArrow>().Target.name);
 		Assert.Same(vehicle.transform, game.transform.Find("Car Camera Rig1").GetComponent<AutoCam>().Target);
 		Assert.True(game.saves.Pause);
