@@ -166,8 +166,7 @@ public static class Example
 		// The scene's saved values.
 		game.HasTruck = true;
 		game.TempTruck = Place(Vehicle("Truck_1", true), 40, 10);
-		game.TempTrailer = Place(WheelHubs(new GameObject("Trailer_1", typeof(Rigidbody))), 40, 0);
-		Child(game.TempTrailer, "Ramp", typeof(MeshRenderer), typeof(BoxCollider));
+		Child(Place(WheelHubs(new GameObject("Trailer_1", typeof(Rigidbody))), 40, 0), "Ramp", typeof(MeshRenderer), typeof(BoxCollider));
 		if (startAs == 3)
 		{
 			game.HasForkLift = true;
@@ -232,6 +231,8 @@ public static class Example
 		for (int press = 0; press < 2; press++)
 		{
 			Engine.Press(KeyCode.Space);
+			// Read in the frame's Update, acted on in the next fixed step.
+			Engine.Step();
 			Engine.Step();
 			HingeJoint hinge = trailer.GetComponent<HingeJoint>();
 			Transform parent = LevelVehicle().transform.parent;

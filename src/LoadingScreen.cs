@@ -187,9 +187,10 @@ public class LoadingScreen : MonoBehaviour
 						
 					LineDone = true;
 					FadeLine = false;
+					Closing = false;
 					
-					// The scene load happens only once per close, because FadeLine is cleared here
-					// and Closing then has nothing left to move.
+					// The scene load happens only once per close, because FadeLine and Closing are
+					// cleared here, so the closed panels are not moved and snapped again.
 					LoadSceneFunction();
 					tex.GetComponent<UITexture>().enabled = false;
 				}

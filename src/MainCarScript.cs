@@ -73,12 +73,24 @@ public class MainCarScript : MonoBehaviour
 	bool StartAsTruck;
 	bool StartAsForkLift;
 	
+	bool SwitchPressed;
+	
+	// Key presses are read once a frame here; FixedUpdate may run zero or several times a frame.
+	void Update ()
+	{
+		if (Input.GetKeyDown (KeyCode.Space))
+		{
+			SwitchPressed = true;
+		}
+	}
+	
 	void FixedUpdate ()
 	{
 		// Space toggles mode 1 and 2; in mode 3 it re-applies mode 3, so the forklift cannot be
 		// left this way.
-		if (Input.GetKeyDown (KeyCode.Space))
+		if (SwitchPressed)
 		{
+			SwitchPressed = false;
 			Debug.Log ("SWITCHING CAR MODE");
 			if (CarMode == 1)
 			{
@@ -194,9 +206,8 @@ public class MainCarScript : MonoBehaviour
         saves.save_on_android();
 
         HasCar = true;
-        // Looks up the excavator by its clone name, which is null on levels that spawn another
-        // vehicle.
-        TempCarMCS = GameObject.Find("Excavator(Clone)");
+        // The vehicle spawned for this level, whichever it is, rides on the trailer in truck mode.
+        TempCarMCS = TempCar;
         CarMode = 1;
         StartAsCar = true;
         WaypointList = GameObject.FindGameObjectsWithTag("Waypoint");
@@ -636,7 +647,10 @@ public class MainCarScript : MonoBehaviour
 			
 		
 			
-			TempTrailer.AddComponent<HingeJoint>();
+			if (TempTrailer.GetComponent<HingeJoint>() == null)
+			{
+				TempTrailer.AddComponent<HingeJoint>();
+			}
 			TempTrailer.GetComponent<HingeJoint>().connectedBody = TempTruck.GetComponent<Rigidbody>();
 			TempTrailer.GetComponent<HingeJoint>().axis= new Vector3(0, 1 , 0);
 			TempTrailer.GetComponent<HingeJoint>().useSpring= true;
@@ -706,7 +720,8 @@ public class MainCarScript : MonoBehaviour
     {
 
       Vector3 diff = wp.transform.position - TempCar.transform.position;
-      Vector3 diff2 = wp.transform.position - TempTrailer.transform.position;
+      // Without a trailer every waypoint counts as far from it.
+      Vector3 diff2 = TempTrailer != null ? wp.transform.position - TempTrailer.transform.position : Vector3.positiveInfinity;
 
 
       float curDistance = diff.sqrMagnitude;

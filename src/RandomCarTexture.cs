@@ -10,7 +10,7 @@ public class RandomCarTexture : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		int I = Random.Range (0, 6);
+		int I = Random.Range (1, 6);
 		if (I == 0)
 			I = 1;
 		if (I == 6)

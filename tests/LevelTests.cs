@@ -61,7 +61,7 @@ public class LevelTests
 	static void Space()
 	{
 		Engine.Press(KeyCode.Space);
-		Play.Frames(1);
+		Play.Frames(2);
 	}
 
 	[Fact]
@@ -84,6 +84,17 @@ public class LevelTests
 		Space();
 		Assert.Equal(3, game.CarMode);
 		Assert.Equal("ForkLift_1(Clone)", Example.Controls());
+
+		// A later level's vehicle rides too, and the trailer keeps one hinge however often the truck is taken.
+		game = Play.Level(9);
+		PressStart(game);
+		Space();
+		Space();
+		Space();
+		trailer = GameObject.Find("Trailer_1");
+		Assert.Equal("Truck_1", Example.Controls());
+		Assert.Same(trailer.transform, Example.LevelVehicle().transform.parent);
+		Assert.Single(trailer.transform.GetComponentsInChildren<HingeJoint>());
 	}
 
 	[Fact]
