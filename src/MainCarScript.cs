@@ -230,7 +230,7 @@ public class MainCarScript : MonoBehaviour
 				ParkingSpotArray[i].transform.Find("HIT1").GetComponent<BoxCollider>().enabled = true;
 				ParkingSpotArray[i].transform.Find("HIT2").GetComponent<BoxCollider>().enabled = true;
 				
-				ParkingSpotArray[i].gameObject.SetActive (true);
+				ParkingSpotArray[i].SetActive (true);
 			}
 		}
 	}
@@ -246,7 +246,7 @@ public class MainCarScript : MonoBehaviour
 					
 					ParkingSpotArray[i].transform.Find("HIT1").GetComponent<BoxCollider>().enabled = false;
 					ParkingSpotArray[i].transform.Find("HIT2").GetComponent<BoxCollider>().enabled = false;
-					ParkingSpotArray[i].gameObject.SetActive (false);
+					ParkingSpotArray[i].SetActive (false);
 				}
 			}
 		}
@@ -605,7 +605,7 @@ public class MainCarScript : MonoBehaviour
 			// the start vehicle before applying the start angles.
 			CameraFunction ("None", true);
 			transform.Find ("Car Camera Rig1").GetComponent<ProtectCameraFromWallClip>().originalDist = 25;
-			transform.Find ("Car Camera Rig1").transform.Find("Pivot").transform.Find("Pivot").transform.localEulerAngles
+			transform.Find ("Car Camera Rig1").Find("Pivot").Find("Pivot").localEulerAngles
 			=
 			GameObject.Find ("UI Root").GetComponent<HUD_CameraScript>().StartCamPosition;
 		}
@@ -714,7 +714,7 @@ public class MainCarScript : MonoBehaviour
     List<GameObject> InRangeList = new List<GameObject>();
 
     // Frustum planes of the main camera, used to skip waypoints and AI cars the player can see.
-    planes = GeometryUtility.CalculateFrustumPlanes(GameObject.Find("Main Camera").GetComponent<Camera>().GetComponent<Camera>());
+    planes = GeometryUtility.CalculateFrustumPlanes(GameObject.Find("Main Camera").GetComponent<Camera>());
 
     foreach (GameObject wp in WaypointList)
     {
