@@ -188,18 +188,18 @@ public class MainCarScript : MonoBehaviour
     {
         saves.Pause = true;
 
-        GameObject label5 = GameObject.Find("MoneyLabel");
-        label5.GetComponent<UILabel>().text = saves.Money.ToString();
+        GameObject MoneyLabel = GameObject.Find("MoneyLabel");
+        MoneyLabel.GetComponent<UILabel>().text = saves.Money.ToString();
 
-        GameObject label3 = GameObject.Find("LevelLabel");
+        GameObject LevelLabel = GameObject.Find("LevelLabel");
         // Pads the level to two digits: level 7 shows "07", level 12 shows "12".
         if (saves.current_lvl < 10)
         {
-           label3.GetComponent<UILabel>().text = "0" + saves.current_lvl.ToString();
+           LevelLabel.GetComponent<UILabel>().text = "0" + saves.current_lvl.ToString();
         }
         else
         {
-           label3.GetComponent<UILabel>().text = saves.current_lvl.ToString();
+           LevelLabel.GetComponent<UILabel>().text = saves.current_lvl.ToString();
         }
 
         saves.TotalLevelsPlayed += 1;
@@ -641,9 +641,9 @@ public class MainCarScript : MonoBehaviour
 			spring.spring = 0.0001f;
 			spring.damper = 0.0001f;
 			
-			JointLimits lowerJoint = new JointLimits();
-			lowerJoint.min = -90.0f;
-			lowerJoint.max = +90.0f;
+			JointLimits limits = new JointLimits();
+			limits.min = -90.0f;
+			limits.max = +90.0f;
 			
 		
 			
@@ -652,11 +652,11 @@ public class MainCarScript : MonoBehaviour
 				TempTrailer.AddComponent<HingeJoint>();
 			}
 			TempTrailer.GetComponent<HingeJoint>().connectedBody = TempTruck.GetComponent<Rigidbody>();
-			TempTrailer.GetComponent<HingeJoint>().axis= new Vector3(0, 1 , 0);
+			TempTrailer.GetComponent<HingeJoint>().axis= Vector3.up;
 			TempTrailer.GetComponent<HingeJoint>().useSpring= true;
 			TempTrailer.GetComponent<HingeJoint>().spring = spring;
 			TempTrailer.GetComponent<HingeJoint>().useLimits= true;
-			TempTrailer.GetComponent<HingeJoint>().limits = lowerJoint;
+			TempTrailer.GetComponent<HingeJoint>().limits = limits;
 		}	
 	}
 	
@@ -721,14 +721,14 @@ public class MainCarScript : MonoBehaviour
 
       Vector3 diff = wp.transform.position - TempCar.transform.position;
       // Without a trailer every waypoint counts as far from it.
-      Vector3 diff2 = TempTrailer != null ? wp.transform.position - TempTrailer.transform.position : Vector3.positiveInfinity;
+      Vector3 trailerDiff = TempTrailer != null ? wp.transform.position - TempTrailer.transform.position : Vector3.positiveInfinity;
 
 
       float curDistance = diff.sqrMagnitude;
-      float curDistance2 = diff2.sqrMagnitude;
+      float trailerDistance = trailerDiff.sqrMagnitude;
       // Squared distances: within about 122 units of the driven vehicle but more than about 26
       // units from the trailer.
-      if (curDistance < 15000 && curDistance2 > 700)
+      if (curDistance < 15000 && trailerDistance > 700)
       {
         if (GeometryUtility.TestPlanesAABB(planes, wp.GetComponent<Renderer>().bounds))
         {
