@@ -78,8 +78,7 @@ internal class RenderCubemapReflection : MonoBehaviour
 				if (this.oneFacePerFrame) {
 					// Cycles faces 0..5 by frame number, e.g. frame 14 renders face 2, spreading
 					// cost over six frames.
-					int I = Time.frameCount % 6;
-					int faceMask = 1 << I;
+					int faceMask = 1 << (Time.frameCount % 6);
 					this.UpdateCubemap (faceMask);
 				} else {
 					this.UpdateCubemap (63);
@@ -93,14 +92,14 @@ internal class RenderCubemapReflection : MonoBehaviour
 		if (PlayerPrefs.GetInt ("HighQualityCars") == 1) {
 			if (!cam) {
 				// The camera stays disabled and is used only for manual RenderToCubemap calls.
-				GameObject go = new GameObject("CubemapCamera", new System.Type[]{
+				GameObject go = new GameObject("CubemapCamera", new Type[]{
 					typeof(Camera)
 				});
 				go.hideFlags = HideFlags.HideAndDontSave;
-				go.transform.position = base.transform.position;
+				go.transform.position = transform.position;
 				go.transform.rotation = Quaternion.identity;
 				this.cam = go.GetComponent<Camera>();
-				this.cam.cullingMask = ((int)this.layerMask);
+				this.cam.cullingMask = this.layerMask;
 				this.cam.nearClipPlane = this.nearClip;
 				this.cam.farClipPlane = this.farClip;
 			
@@ -113,7 +112,7 @@ internal class RenderCubemapReflection : MonoBehaviour
 				this.rtex.isCubemap = true;
 				this.rtex.hideFlags = HideFlags.HideAndDontSave;
 				if (!UseStaticMap) {
-					Renderer[] componentsInChildren = base.GetComponentsInChildren<Renderer> ();
+					Renderer[] componentsInChildren = GetComponentsInChildren<Renderer> ();
 
 					for (int i = 0; i < componentsInChildren.Length; i++) {
 						Renderer renderer = componentsInChildren [i];
@@ -129,7 +128,7 @@ internal class RenderCubemapReflection : MonoBehaviour
 					}
 
 				} else {
-					Renderer[] componentsInChildren = base.GetComponentsInChildren<Renderer> ();
+					Renderer[] componentsInChildren = GetComponentsInChildren<Renderer> ();
 
 					for (int i = 0; i < componentsInChildren.Length; i++) {
 						Renderer renderer = componentsInChildren [i];
@@ -146,7 +145,7 @@ internal class RenderCubemapReflection : MonoBehaviour
 			}
 			// Moves the camera each time so reflections follow the object before rendering the
 			// masked faces.
-			this.cam.transform.position = base.transform.position;
+			this.cam.transform.position = transform.position;
 			this.cam.RenderToCubemap (this.rtex, faceMask);
 		}
 	}
