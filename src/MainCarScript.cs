@@ -206,8 +206,6 @@ public class MainCarScript : MonoBehaviour
         saves.save_on_android();
 
         HasCar = true;
-        // The vehicle spawned for this level, whichever it is, rides on the trailer in truck mode.
-        TempCarMCS = TempCar;
         CarMode = 1;
         StartAsCar = true;
         WaypointList = GameObject.FindGameObjectsWithTag("Waypoint");
